@@ -152,6 +152,23 @@ namespace PlatformManager
 			}
 		}
 
+        private void BrowseButtonClick(object sender, RoutedEventArgs e)
+        {
+            // 选择另一个平台仓库
+            using (var dialog = new System.Windows.Forms.FolderBrowserDialog())
+            {
+                dialog.SelectedPath = PlatformManagement.Core.PlatformManager.RepositoryDirectory;
+                if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                {
+                    PlatformManagement.Core.PlatformManager.RepositoryDirectory = dialog.SelectedPath;
+
+                    // 停止监视当前的仓库，然后显示并监视新的仓库
+                    Window_Closing(sender, new CancelEventArgs());
+                    Window_Loaded(sender, e);
+                }
+            }
+        }
+
         private void PlatformsListBoxSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // 显示平台属性
