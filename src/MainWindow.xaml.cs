@@ -53,19 +53,19 @@ namespace PlatformManager
             {
                 _updateCountStatusBarItem.Dispatcher.Invoke(new Action(() =>
                 {
-                    SafeUpdateUpdateCounter();
+                    SafeUpdateUpdateCount();
                 }));
 			}
 			else
 			{
-	            SafeUpdateUpdateCounter();
+	            SafeUpdateUpdateCount();
 			}
 		}
 
         /// <summary>
         /// 确保在UI线程中调用此方法
         /// </summary>
-        private void SafeUpdateUpdateCounter()
+        private void SafeUpdateUpdateCount()
         {
             _updateCountStatusBarItem.Content = _updateCount.ToString();
         }
