@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Threading;
-using PlatformManagement.Core;
 using Xunit;
 
 namespace PlatformManagement.Core.Tests
